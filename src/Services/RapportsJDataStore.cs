@@ -7,6 +7,11 @@ using Newtonsoft.Json;
 
 namespace BelriNo.Services
 {
+    public interface IRapportJDataStore<T>
+    {
+        Task<RapportJ.ListWrapperRapportJ> GetItemsAsync(string token, string sid, string DateDebut, string DateFin);
+    }
+
     /// <summary>
     /// Fetches daily reports for one vehicle; failures come back as a wrapper with ErrorMsg set
     /// rather than as an exception.
@@ -14,7 +19,7 @@ namespace BelriNo.Services
     public class RapportsJDataStore : IRapportJDataStore<RapportJ>
     {
 
-        readonly string BASE_URL = "https://api.example/api/v1/";
+        readonly string BASE_URL = (Environment.GetEnvironmentVariable("FLEET_API_URL") ?? "https://api.example/api/v1") + "/";
 
         public RapportsJDataStore() { }
 

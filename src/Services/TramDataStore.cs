@@ -7,6 +7,11 @@ using Newtonsoft.Json;
 
 namespace BelriNo.Services
 {
+     public interface ITramDataStore<T>
+     {
+          Task<Tram> GetItemsAsync(string token, string sid, string DateDebut, string DateFin);
+     }
+
      /// <summary>
      /// Fetches the GPS trace for one vehicle over a date range; unlike the other stores it has no
      /// catch, so errors reach the caller.
@@ -14,7 +19,7 @@ namespace BelriNo.Services
      public class TramDataStore : ITramDataStore<Tram>
      {
 
-          readonly string BASE_URL = "https://api.example/api/v1/";
+          readonly string BASE_URL = (Environment.GetEnvironmentVariable("FLEET_API_URL") ?? "https://api.example/api/v1") + "/";
      
           public async Task<Tram> GetItemsAsync(string token, string sid, string DateDebut, string DateFin)
           {

@@ -18,7 +18,7 @@ namespace BelriNo.Services
     public class TronconDataStore : ITronconDataStore<Troncon>
     {
 
-        readonly string BASE_URL = "https://api.example/api/v1/";
+        readonly string BASE_URL = (Environment.GetEnvironmentVariable("FLEET_API_URL") ?? "https://api.example/api/v1") + "/";
 
         public TronconDataStore() { }
 

@@ -25,7 +25,7 @@ namespace BelriNo.Services
         /// <summary>
         /// No trailing slash here, so the path below has to start with one.
         /// </summary>
-        readonly string BASE_URL = "https://api.example/api/v1";
+        readonly string BASE_URL = Environment.GetEnvironmentVariable("FLEET_API_URL") ?? "https://api.example/api/v1";
 
         public UserDataStore() { }
 

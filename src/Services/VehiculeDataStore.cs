@@ -19,7 +19,7 @@ namespace BelriNo.Services
      public class VehiculeDataStore : IVehiculeDataStore<Vehicule>
      {
 
-          readonly string BASE_URL = "https://api.example/api/v1";
+          readonly string BASE_URL = Environment.GetEnvironmentVariable("FLEET_API_URL") ?? "https://api.example/api/v1";
           
           public async Task<List<Vehicule>> GetItemAsync(String token)
           {

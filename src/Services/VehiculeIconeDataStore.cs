@@ -18,7 +18,7 @@ namespace BelriNo.Services
     public class VehiculeIconeDataStore : IVehiculeIconeDataStore<VehiculeIcone>
     {
 
-        readonly string BASE_URL = "https://api.example/api/v1";
+        readonly string BASE_URL = Environment.GetEnvironmentVariable("FLEET_API_URL") ?? "https://api.example/api/v1";
      
         public async Task<VehiculeIcone> GetVehiWithIconAsync(string token,string id)
         {
