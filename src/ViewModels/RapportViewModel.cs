@@ -119,6 +119,14 @@ namespace BelriNo.ViewModels
         }
 
 
+        /// <summary>
+        /// Reloads the segments each time the daily tab appears.
+        /// </summary>
+        public void Loadques(double width)
+        {
+            LoadTronconCommand.Execute(null);
+        }
+
         async Task ExecuteLoadPickerDateCommand()
         {
             try

@@ -10,7 +10,6 @@ using Acr.UserDialogs;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
-using Xamarin.Forms.GoogleMaps.Clustering;
 using Tram = BelriNo.Models.Tram;
 using Map = Xamarin.Forms.GoogleMaps.Map;
 

@@ -4,7 +4,6 @@ using BelriNo.ViewMenu;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using Xamarin.Forms.Xaml;
-using static BelriNo.Extensions.GoogleMapExtension;
 
 namespace BelriNo.Views
 {

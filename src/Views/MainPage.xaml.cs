@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using BelriNo.ViewModels;
 using BelriNo.Models;
 using Xamarin.Essentials;
-using BelriNo.MessageDialog;
 
 namespace BelriNo.Views
 {

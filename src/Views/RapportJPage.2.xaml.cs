@@ -6,6 +6,16 @@ namespace BelriNo.Views
 {
     public partial class RapportJPage : ContentPage
     {
+        private StackLayout MyStackRj;
+        private CollectionView RjListView;
+        private StackLayout ButtonPickerRj;
+        private StackLayout PickerDateWith2;
+        private StackLayout PickerDateOne1;
+        private CustomDatePicker PickerDateOne2;
+        private StackLayout PickerDateTwo1;
+        private CustomDatePicker PickerDateTwo2;
+        private Picker PickerRapportJ;
+
         /// <summary>
         /// Builds the page in code; pickers stay hidden, buttons bound to view-model commands open
         /// them.

@@ -1,13 +1,12 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using FontAwesome;
 using BelriNo.Models;
+using BelriNo.ViewModels;
 using iOSSpecific = Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace BelriNo.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TronconPage : ContentPage
     {
         private StackLayout MyStack;
@@ -253,11 +252,11 @@ namespace BelriNo.Views
 
         /// <summary>
         /// Reloads through the view model on every appearance and needs BindingContext to be a
-        /// TronconViewModel; the reload runs before base.OnAppearing.
+        /// RapportViewModel; the reload runs before base.OnAppearing.
         /// </summary>
         protected override void OnAppearing()
         {
-            ((TronconViewModel)BindingContext).Loadques(Application.Current.MainPage.Width);
+            ((RapportViewModel)BindingContext).Loadques(Application.Current.MainPage.Width);
 
             base.OnAppearing();
         }
@@ -268,21 +267,9 @@ namespace BelriNo.Views
         }
 
 
-        /// <summary>
-        /// Pops the whole stack back to the root page instead of opening a trace.
-        /// </summary>
-        async void Button_Clicked(System.Object sender, System.EventArgs e)
+        private object LoadTronconItem()
         {
-            await this.Navigation.PopToRootAsync();
-        }
-
-        async void OnVehiculesSelected(object sender, EventArgs e)
-        {
-        }
-
-
-        async void OnDateSelected(System.Object sender, Xamarin.Forms.DateChangedEventArgs e)
-        {
+            return new y { root = this }.LoadDataTemplate();
         }
     }
 

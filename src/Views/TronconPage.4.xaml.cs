@@ -6,6 +6,8 @@ namespace BelriNo.Views {
 
         private sealed partial class y {
 
+            internal TronconPage root;
+
             /// <summary>
             /// Builds one list entry as a two-row grid: row 0 holds the segment summary, row 1 the
             /// stop block. The grid is the root, so every child shares the same binding context,

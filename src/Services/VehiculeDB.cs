@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using BelriNo.Models;
+using SQLite;
+
+namespace BelriNo.Services
+{
+    /// <summary>
+    /// Local copy of the fleet, read by the report pickers.
+    /// </summary>
+    public class VehiculeDB
+    {
+        readonly SQLiteAsyncConnection database;
+
+        public VehiculeDB()
+        {
+            database = new SQLiteAsyncConnection(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "BelriNo.db3"));
+            database.CreateTableAsync<Vehicule>().Wait();
+        }
+
+        public Task<List<Vehicule>> GetVehiculesAsync()
+        {
+            return database.Table<Vehicule>().ToListAsync();
+        }
+
+        public Task<int> DeleteAllVehiculesAsync()
+        {
+            return database.DeleteAllAsync<Vehicule>();
+        }
+
+        public Task<int> InsertAllVehiculesAsync(List<Vehicule> vehicules)
+        {
+            return database.InsertAllAsync(vehicules);
+        }
+    }
+}

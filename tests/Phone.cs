@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using FleetApi;
+using FormsPlatform;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BelriNo.Tests
+{
+    /// <summary>
+    /// The phone and the server for the tests: a data folder of their own, the fleet API
+    /// stand-in on 127.0.0.1, the platform stand-in, and what the user reads in the toasts.
+    /// </summary>
+    static class Phone
+    {
+        public const string Company = "BELRI01", Email = "demo@belri.example", Password = "Demo-2026";
+
+        static readonly StringWriter output = new StringWriter();
+
+        static Phone()
+        {
+            var data = Path.Combine(Path.GetTempPath(), "belrino-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+
+            var server = FleetServer.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            server.StartAsync().Wait();
+            Environment.SetEnvironmentVariable("FLEET_API_URL", server.Urls.First() + "/api/v1");
+
+            Console.SetOut(TextWriter.Synchronized(output));
+            Forms.Init();
+        }
+
+        /// <summary>Runs a test on the phone's main thread, from a phone that was never used.</summary>
+        public static void Run(Func<Task> test)
+        {
+            var folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            File.Delete(Path.Combine(folder, "preferences.json"));
+            File.Delete(Path.Combine(folder, "securestorage.json"));
+            Forms.Run(test);
+        }
+
+        /// <summary>Everything printed since the test began asking.</summary>
+        public static string Printed
+        {
+            get { lock (output) return output.ToString(); }
+        }
+
+        public static async Task Until(Func<bool> condition, string what)
+        {
+            for (var waited = 0; !condition(); waited += 50)
+            {
+                if (waited > 20000)
+                    throw new TimeoutException(what);
+                await Task.Delay(50);
+            }
+        }
+
+        public static Task Toast(string message) => Until(() => Printed.Contains("toast: " + message), "toast " + message);
+
+        /// <summary>Starts the app and signs in through its login page, as the user would.</summary>
+        public static async Task<App> SignIn()
+        {
+            var app = new App();
+            Forms.Start(app);
+            var login = new Views.LoginPage();
+            login.LoginView.ItemUser.IdentifiantSociete = Company;
+            login.LoginView.ItemUser.Email = Email;
+            login.LoginView.ItemUser.Password = Password;
+            login.LoginView.LoginCommand.Execute(null);
+            await Until(() => app.MainPage is ViewMenu.AppMasterDetailPage, "signed in");
+            return app;
+        }
+
+        public static Page Shown(Application app) => app.MainPage is NavigationPage navigation ? navigation.CurrentPage : app.MainPage;
+    }
+}
