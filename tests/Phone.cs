@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -36,13 +37,20 @@ namespace BelriNo.Tests
             Forms.Init();
         }
 
-        /// <summary>Runs a test on the phone's main thread, from a phone that was never used.</summary>
+        /// <summary>
+        /// Runs a test on the phone's main thread, from a phone that was never used, and lets
+        /// what the test started settle before the next one.
+        /// </summary>
         public static void Run(Func<Task> test)
         {
             var folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             File.Delete(Path.Combine(folder, "preferences.json"));
             File.Delete(Path.Combine(folder, "securestorage.json"));
-            Forms.Run(test);
+            Forms.Run(async () =>
+            {
+                await test();
+                await Task.Delay(1500);
+            });
         }
 
         /// <summary>Everything printed since the test began asking.</summary>
@@ -76,6 +84,13 @@ namespace BelriNo.Tests
             await Until(() => app.MainPage is ViewMenu.AppMasterDetailPage, "signed in");
             return app;
         }
+
+        /// <summary>The first element under root, itself included, of that type that matches.</summary>
+        public static T Find<T>(Element root, Func<T, bool> match = null) where T : Element =>
+            All(root).OfType<T>().First(element => match == null || match(element));
+
+        static IEnumerable<Element> All(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
 
         public static Page Shown(Application app) => app.MainPage is NavigationPage navigation ? navigation.CurrentPage : app.MainPage;
     }

@@ -1,0 +1,88 @@
+using System.Linq;
+using System.Threading.Tasks;
+using BelriNo.ViewMenu;
+using BelriNo.Views;
+using FormsPlatform;
+using Xamarin.Forms;
+using Xunit;
+
+namespace BelriNo.Tests
+{
+    public class MenuTests
+    {
+        static Page Detail(Application app) => ((NavigationPage)((AppMasterDetailPage)app.MainPage).Detail).CurrentPage;
+
+        /// <summary>Waits for the menu's page, then as long as the menu takes to close.</summary>
+        static async Task Shows<T>(Application app)
+        {
+            await Phone.Until(() => Detail(app) is T, typeof(T).Name + " shown");
+            await Task.Delay(400);
+        }
+
+        static Task Choose<T>(Application app, string title)
+        {
+            var menu = (AppMasterDetailPageMaster)((AppMasterDetailPage)app.MainPage).Master;
+            menu.ListView.SelectedItem = menu.ListView.ItemsSource.Cast<AppMasterDetailPageMasterMenuItem>().First(i => i.Title == title);
+            return Shows<T>(app);
+        }
+
+        [Fact]
+        public void Help_HasThreeSlides_AndShowsOnceAfterTheFirstSignIn() => Phone.Run(async () =>
+        {
+            var slides = Phone.Find<CarouselView>(new ExplicationPage());
+            Assert.Equal(3, slides.ItemsSource.Cast<object>().Count());
+
+            var app = await Phone.SignIn();
+            await Shows<ExplicationPage>(app);
+
+            await Choose<MainPage>(app, "Temps Réel");
+            app = await Phone.SignIn();
+            await Shows<MainPage>(app);
+        });
+
+        [Fact]
+        public void About_OpensTheSite_AndOffersDeconnexionOnlyWhenSignedIn() => Phone.Run(async () =>
+        {
+            var about = new AboutPage();
+            Assert.False(Phone.Find<Button>(about, b => b.Text == "Deconnexion").IsVisible);
+            ((IButtonController)Phone.Find<Button>(about, b => b.Text == "Site Web Meldeza")).SendClicked();
+            await Phone.Until(() => Phone.Printed.Contains("browser: https://vendor.example"), "site opened");
+
+            await Phone.SignIn();
+            Assert.True(Phone.Find<Button>(new AboutPage(), b => b.Text == "Deconnexion").IsVisible);
+        });
+
+        [Fact]
+        public void Menu_OpensEachPage_TheLogoBringsBackTheFirst_AndBackGoesWhereItShould() => Phone.Run(async () =>
+        {
+            var app = await Phone.SignIn();
+            await Shows<ExplicationPage>(app);
+
+            await Choose<AboutPage>(app, "À propos");
+            await Choose<RapportActivitePage>(app, "Rapport d'activités");
+            var reports = (RapportActivitePage)Detail(app);
+            await Choose<ExplicationPage>(app, "Aide");
+            await Choose<MainPage>(app, "Temps Réel");
+            var realTime = (MainPage)Detail(app);
+
+            var menu = (AppMasterDetailPageMaster)((AppMasterDetailPage)app.MainPage).Master;
+            ((IButtonController)Phone.Find<ImageButton>((Grid)menu.ListView.Header)).SendClicked();
+            await Phone.Until(() => Detail(app) is MainPage && Detail(app) != realTime, "logo brings back Temps Réel");
+
+            realTime.PageDeLaCarte();
+            Assert.True(realTime.CartePage.SendBackButtonPressed());
+            Assert.Same(realTime.ListePage, realTime.CurrentPage);
+
+            reports.PageRapportJ();
+            Assert.True(reports.TronconPage.SendBackButtonPressed());
+            Assert.Same(reports.RapportJPage, reports.CurrentPage);
+
+            foreach (Page page in new Page[] { new AboutPage(), new ExplicationPage(), reports.RapportJPage })
+            {
+                app.MainPage = new ContentPage();
+                Assert.True(page.SendBackButtonPressed());
+                Assert.IsType<AccessPage>(Phone.Shown(app));
+            }
+        });
+    }
+}
