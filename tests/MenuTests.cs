@@ -10,22 +10,6 @@ namespace BelriNo.Tests
 {
     public class MenuTests
     {
-        static Page Detail(Application app) => ((NavigationPage)((AppMasterDetailPage)app.MainPage).Detail).CurrentPage;
-
-        /// <summary>Waits for the menu's page, then as long as the menu takes to close.</summary>
-        static async Task Shows<T>(Application app)
-        {
-            await Phone.Until(() => Detail(app) is T, typeof(T).Name + " shown");
-            await Task.Delay(400);
-        }
-
-        static Task Choose<T>(Application app, string title)
-        {
-            var menu = (AppMasterDetailPageMaster)((AppMasterDetailPage)app.MainPage).Master;
-            menu.ListView.SelectedItem = menu.ListView.ItemsSource.Cast<AppMasterDetailPageMasterMenuItem>().First(i => i.Title == title);
-            return Shows<T>(app);
-        }
-
         [Fact]
         public void Help_HasThreeSlides_AndShowsOnceAfterTheFirstSignIn() => Phone.Run(async () =>
         {
@@ -33,11 +17,11 @@ namespace BelriNo.Tests
             Assert.Equal(3, slides.ItemsSource.Cast<object>().Count());
 
             var app = await Phone.SignIn();
-            await Shows<ExplicationPage>(app);
+            await Phone.Shows<ExplicationPage>(app);
 
-            await Choose<MainPage>(app, "Temps Réel");
+            await Phone.Choose<MainPage>(app, "Temps Réel");
             app = await Phone.SignIn();
-            await Shows<MainPage>(app);
+            await Phone.Shows<MainPage>(app);
         });
 
         [Fact]
@@ -56,18 +40,18 @@ namespace BelriNo.Tests
         public void Menu_OpensEachPage_TheLogoBringsBackTheFirst_AndBackGoesWhereItShould() => Phone.Run(async () =>
         {
             var app = await Phone.SignIn();
-            await Shows<ExplicationPage>(app);
+            await Phone.Shows<ExplicationPage>(app);
 
-            await Choose<AboutPage>(app, "À propos");
-            await Choose<RapportActivitePage>(app, "Rapport d'activités");
-            var reports = (RapportActivitePage)Detail(app);
-            await Choose<ExplicationPage>(app, "Aide");
-            await Choose<MainPage>(app, "Temps Réel");
-            var realTime = (MainPage)Detail(app);
+            await Phone.Choose<AboutPage>(app, "À propos");
+            await Phone.Choose<RapportActivitePage>(app, "Rapport d'activités");
+            var reports = (RapportActivitePage)Phone.Detail(app);
+            await Phone.Choose<ExplicationPage>(app, "Aide");
+            await Phone.Choose<MainPage>(app, "Temps Réel");
+            var realTime = (MainPage)Phone.Detail(app);
 
             var menu = (AppMasterDetailPageMaster)((AppMasterDetailPage)app.MainPage).Master;
             ((IButtonController)Phone.Find<ImageButton>((Grid)menu.ListView.Header)).SendClicked();
-            await Phone.Until(() => Detail(app) is MainPage && Detail(app) != realTime, "logo brings back Temps Réel");
+            await Phone.Until(() => Phone.Detail(app) is MainPage && Phone.Detail(app) != realTime, "logo brings back Temps Réel");
 
             realTime.PageDeLaCarte();
             Assert.True(realTime.CartePage.SendBackButtonPressed());

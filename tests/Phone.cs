@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using FleetApi;
 using FormsPlatform;
+using BelriNo.ViewMenu;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
@@ -91,6 +92,22 @@ namespace BelriNo.Tests
 
         static IEnumerable<Element> All(Element element) =>
             new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
+
+        public static Page Detail(Application app) => ((NavigationPage)((AppMasterDetailPage)app.MainPage).Detail).CurrentPage;
+
+        /// <summary>Waits for the menu's page, then as long as the menu takes to close.</summary>
+        public static async Task Shows<T>(Application app)
+        {
+            await Until(() => Detail(app) is T, typeof(T).Name + " shown");
+            await Task.Delay(400);
+        }
+
+        public static Task Choose<T>(Application app, string title)
+        {
+            var menu = (AppMasterDetailPageMaster)((AppMasterDetailPage)app.MainPage).Master;
+            menu.ListView.SelectedItem = menu.ListView.ItemsSource.Cast<AppMasterDetailPageMasterMenuItem>().First(i => i.Title == title);
+            return Shows<T>(app);
+        }
 
         public static Page Shown(Application app) => app.MainPage is NavigationPage navigation ? navigation.CurrentPage : app.MainPage;
     }
