@@ -2,7 +2,7 @@
 // here). Init installs the platform services as "Android" and a main thread: Run pumps the work
 // that the app posts to it (awaits, BeginInvokeOnMainThread, timers, animation frames) on the
 // calling thread, as a phone's UI loop would. Start and Resume send the app what the phone
-// sends it.
+// sends it; from the start on, the lists' header views join their lists as the renderers do.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -57,7 +57,17 @@ namespace FormsPlatform
             }
         }
 
-        public static void Start(Application app) => app.SendStart();
+        public static void Start(Application app)
+        {
+            // What a phone's list renderer does when a list is shown: its header view joins the
+            // list, and so takes the list's binding context.
+            app.DescendantAdded += (sender, e) =>
+            {
+                if (e.Element is StructuredItemsView list && list.Header is Element header && header.Parent == null)
+                    list.AddLogicalChild(header);
+            };
+            app.SendStart();
+        }
 
         public static void Resume(Application app) => app.SendResume();
 
