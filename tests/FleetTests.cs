@@ -47,6 +47,21 @@ namespace BelriNo.Tests
         });
 
         [Fact]
+        public void UnknownVehicleOrFailedReload_LeavesTheFleetAsItWas() => Phone.Run(async () =>
+        {
+            var carte = (await RealTime()).CarteView;
+
+            Assert.False(await carte.VehiculeSelected("V999"));
+            Assert.False(carte.InfoWindowFrame.IsVisible);
+
+            carte.Token = "expired";
+            carte.LoadItemsCommand.Execute(null);
+            await Phone.Until(() => !carte.IsBusy, "reload ended");
+            Assert.Equal(new[] { "IJ-789-KL", "AB-123-CD", "EF-456-GH" }, Plates(carte));
+            Assert.Equal(2, carte.Green_Cars);
+        });
+
+        [Fact]
         public void GreenAndRedButtons_ShowOnlyRunningOrStoppedVehicles() => Phone.Run(async () =>
         {
             var carte = (await RealTime()).CarteView;
