@@ -59,7 +59,7 @@ namespace BelriNo.Tests
             app = await Phone.SignIn();
             var menu = (AppMasterDetailPageMaster)((AppMasterDetailPage)app.MainPage).Master;
             var logOut = Phone.Find<Grid>(menu, g => g.GestureRecognizers.Count > 0);
-            ((TapGestureRecognizer)logOut.GestureRecognizers[0]).SendTapped(logOut);
+            Phone.Tap(logOut);
             Assert.Equal("", Preferences.Get("my_token", ""));
             Assert.IsType<AccessPage>(Phone.Shown(app));
         });

@@ -103,9 +103,7 @@ namespace BelriNo.Tests
             var carte = main.CarteView;
             var kangoo = carte.Vehicules[1];
 
-            var row = (Grid)main.ListePage.FindByName<CollectionView>("VehiculeListView").ItemTemplate.CreateContent();
-            row.BindingContext = kangoo;
-            ((TapGestureRecognizer)row.GestureRecognizers[0]).SendTapped(row);
+            Phone.Tap(Phone.Row(main.ListePage.FindByName<CollectionView>("VehiculeListView"), kangoo));
             await Phone.Until(() => main.CurrentPage == main.CartePage, "map shown");
 
             var page = main.CartePage;

@@ -109,6 +109,19 @@ namespace BelriNo.Tests
             return Shows<T>(app);
         }
 
+        /// <summary>The row a list shows for this item, as its template builds it.</summary>
+        public static Grid Row(ItemsView list, object item)
+        {
+            var row = (Grid)list.ItemTemplate.CreateContent();
+            row.BindingContext = item;
+            return row;
+        }
+
+        /// <summary>What the labels under root show.</summary>
+        public static string[] Texts(Element root) => All(root).OfType<Label>().Select(label => label.Text).ToArray();
+
+        public static void Tap(View view) => ((TapGestureRecognizer)view.GestureRecognizers[0]).SendTapped(view);
+
         public static Page Shown(Application app) => app.MainPage is NavigationPage navigation ? navigation.CurrentPage : app.MainPage;
     }
 }

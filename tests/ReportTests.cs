@@ -37,11 +37,10 @@ namespace BelriNo.Tests
             await Phone.Until(() => view.RapportJListe.Count == 2, "days listed");
             Assert.Equal(new[] { DateTime.Today, DateTime.Today.AddDays(-3) }, view.RapportJListe.Select(r => r.Date));
 
-            var row = (Grid)page.FindByName<CollectionView>("RjListView").ItemTemplate.CreateContent();
-            row.BindingContext = view.RapportJListe[0];
-            Assert.Equal(DateTime.Today.ToString("dd/MM/yyyy"), Phone.Find<Label>(row, l => l.Text?.Contains("/") == true).Text);
-            Assert.Equal("3", Phone.Find<Label>(row, l => l.Text == "3").Text);
-            ((TapGestureRecognizer)row.GestureRecognizers[0]).SendTapped(row);
+            var row = Phone.Row(page.FindByName<CollectionView>("RjListView"), view.RapportJListe[0]);
+            Assert.Contains(DateTime.Today.ToString("dd/MM/yyyy"), Phone.Texts(row));
+            Assert.Contains("3", Phone.Texts(row));
+            Phone.Tap(row);
             Assert.Same(reports.TronconPage, reports.CurrentPage);
             Assert.Equal(DateTime.Today, reports.RapportView.PickerDate.Date);
             Assert.Equal("V100", ((Vehicule)reports.RapportView.PickerTroncon.SelectedItem).Sid);
@@ -66,10 +65,9 @@ namespace BelriNo.Tests
             Assert.Equal(new[] { 1, 2, 3 }, view.TronconsListe.Select(t => t.Nb_trajets));
             Assert.Equal(new[] { "1h4m30s", "12m15s", "" }, view.TronconsListe.Select(t => t.DureeArret));
 
-            var row = (Grid)view.MyTronconsListe_fromRapportViewModel.ItemTemplate.CreateContent();
-            row.BindingContext = view.TronconsListe[0];
-            Assert.Equal("1h4m30s", Phone.Find<Label>(row, l => l.Text == "1h4m30s").Text);
-            Assert.Equal("Paul Durand", Phone.Find<Label>(row, l => l.Text == "Paul Durand").Text);
+            var row = Phone.Row(view.MyTronconsListe_fromRapportViewModel, view.TronconsListe[0]);
+            Assert.Contains("1h4m30s", Phone.Texts(row));
+            Assert.Contains("Paul Durand", Phone.Texts(row));
 
             view.PickerDate.Date = DateTime.Today.AddDays(-3);
             await Phone.Until(() => view.TronconsListe.Count == 1 && !view.IsBusy, "date chosen");
@@ -92,9 +90,7 @@ namespace BelriNo.Tests
             var view = reports.RapportView;
             await Phone.Until(() => view.TronconsListe.Count == 3 && !view.IsBusy, "trips listed");
 
-            var row = (Grid)view.MyTronconsListe_fromRapportViewModel.ItemTemplate.CreateContent();
-            row.BindingContext = view.TronconsListe[0];
-            ((TapGestureRecognizer)row.GestureRecognizers[0]).SendTapped(row);
+            Phone.Tap(Phone.Row(view.MyTronconsListe_fromRapportViewModel, view.TronconsListe[0]));
             var trip = (TramPage)Modal(daily);
             var map = trip.TramViewModel.MyMap;
             await Phone.Until(() => map.Polylines.Count == 1 && !trip.TramViewModel.IsBusy, "trip drawn");
@@ -114,8 +110,7 @@ namespace BelriNo.Tests
             await Phone.Until(() => !view.IsBusy, "vehicle chosen");
             view.PickerDate.Date = DateTime.Today.AddDays(-1);
             await Phone.Until(() => view.TronconsListe.Count == 1 && view.TronconsListe[0].DateDebut.Date == DateTime.Today.AddDays(-1), "single point trip listed");
-            row.BindingContext = view.TronconsListe[0];
-            ((TapGestureRecognizer)row.GestureRecognizers[0]).SendTapped(row);
+            Phone.Tap(Phone.Row(view.MyTronconsListe_fromRapportViewModel, view.TronconsListe[0]));
             await Phone.Toast("⏱️ Trajet trop court pour afficher une trame.");
         });
     }
