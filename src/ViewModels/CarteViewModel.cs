@@ -106,7 +106,7 @@ namespace BelriNo.ViewModels
                     .ToList();
 
                 SauvegardeVehicules = new ObservableCollection<Vehicule>(flotte);
-                Vehicules = new ObservableCollection<Vehicule>(Recherche());
+                Afficher(Recherche());
                 Green_Cars = flotte.Count(v => v.EnMarche);
                 Red_Cars = flotte.Count(v => !v.EnMarche);
 
@@ -114,7 +114,6 @@ namespace BelriNo.ViewModels
                 await App.VehiculeDB.InsertAllVehiculesAsync(flotte);
 
                 await LoadAddressAllVehicules();
-                Afficher(Vehicules);
                 Recentrer();
 
                 new VehiculeIconeViewModel(SauvegardeVehicules).LoadVehiWithIconCommand.Execute(null);
