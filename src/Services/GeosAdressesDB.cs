@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Threading.Tasks;
 using BelriNo.Models;
 using SQLite;
@@ -15,7 +13,7 @@ namespace BelriNo.Services
 
         public GeosAdressesDB()
         {
-            database = new SQLiteAsyncConnection(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "BelriNo.db3"));
+            database = new SQLiteAsyncConnection(VehiculeDB.DatabasePath);
             database.CreateTableAsync<GeoAdresses>().Wait();
         }
 

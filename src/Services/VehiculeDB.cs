@@ -12,11 +12,19 @@ namespace BelriNo.Services
     /// </summary>
     public class VehiculeDB
     {
+        /// <summary>
+        /// The app's database file, in the local application-data folder; GeosAdressesDB uses it too.
+        /// </summary>
+        internal static string DatabasePath
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "BelriNo.db3"); }
+        }
+
         readonly SQLiteAsyncConnection database;
 
         public VehiculeDB()
         {
-            database = new SQLiteAsyncConnection(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "BelriNo.db3"));
+            database = new SQLiteAsyncConnection(DatabasePath);
             database.CreateTableAsync<Vehicule>().Wait();
         }
 
