@@ -144,12 +144,14 @@ namespace BelriNo.Tests
             Assert.True(carte.IsBusy);
             await Phone.Until(() => !carte.IsBusy, "map refreshed");
 
-            carte.MyMap.SendPinClicked(carte.MyMap.Pins[1]);
+            carte.MyMap.SendPinClicked(carte.MyMap.Pins[2]);
+            await Phone.Until(() => Preferences.Get("VehiculeSelectionne", "") == "V200", "pin's vehicle saved");
             ((IButtonController)page.BtnRapport).SendClicked();
             var app = Application.Current;
             await Phone.Shows<RapportActivitePage>(app);
             var reports = (RapportActivitePage)Phone.Detail(app);
-            Assert.Equal("AB-123-CD | Renault Kangoo", reports.RapportJPage.RapportJView.MarqueModeleImmatriculationPicker);
+            Assert.Equal("EF-456-GH | Peugeot Partner", reports.RapportJPage.RapportJView.MarqueModeleImmatriculationPicker);
+            Assert.Equal("EF-456-GH | Peugeot Partner", reports.RapportView.MarqueModeleImmatriculationPicker);
         });
     }
 }

@@ -32,7 +32,7 @@ namespace BelriNo.ViewModels
         }
 
         /// <summary>
-        /// The vehicle id ListePage saved as "VehiculeSelectionne", "" when none.
+        /// The vehicle id a list row tap or a pin click saved as "VehiculeSelectionne", "" when none.
         /// </summary>
         public string VehiculeSelection
         {

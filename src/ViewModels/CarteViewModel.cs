@@ -70,10 +70,10 @@ namespace BelriNo.ViewModels
 
             MyMap = new Map();
             MyMap.MoveToRegion(new MapSpan(new Position(47.0, 2), 11.0, 11.0));
-            MyMap.PinClicked += (sender, e) =>
+            MyMap.PinClicked += async (sender, e) =>
             {
-                if (e.Pin.Tag is Vehicule vehicule)
-                    VehiculeSelected(vehicule.VehiculeId);
+                if (e.Pin.Tag is Vehicule vehicule && await VehiculeSelected(vehicule.VehiculeId))
+                    Preferences.Set("VehiculeSelectionne", vehicule.VehiculeId);
             };
             MyMap.MapClicked += (sender, e) =>
             {
