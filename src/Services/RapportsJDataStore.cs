@@ -28,13 +28,13 @@ namespace BelriNo.Services
             RapportJ.ListWrapperRapportJ listWrapper = new RapportJ.ListWrapperRapportJ();
             try
             {
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 httpClient.Timeout = TimeSpan.FromSeconds(30);
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
                 // Asks for up to 20000 items on page 1, newest start date first, so one call
                 // covers the whole range.
                 var apiUrl = BASE_URL + "Clients/flotte/" + sid + "/journees?startDate=" + DateDebut + "&endDate=" + DateFin + "&page=1&itemsPerPage=20000&sortKey=datedebut&sortOrder=desc";
-                HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
+                using HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
                 var json = await response.Content.ReadAsStringAsync();
                 // Falls back to an empty wrapper when the body is "null", so ErrorMsg can always
                 // be set below.

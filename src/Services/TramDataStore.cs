@@ -23,12 +23,12 @@ namespace BelriNo.Services
      
           public async Task<Tram> GetItemsAsync(string token, string sid, string DateDebut, string DateFin)
           {
-               HttpClient httpClient = new HttpClient();
+               using HttpClient httpClient = new HttpClient();
                httpClient.Timeout = TimeSpan.FromSeconds(30);
                httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
                var apiUrl = BASE_URL + "Clients/flotte/" + sid + "/trames?startDate=" + DateDebut + "&endDate=" + DateFin;
 
-               HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
+               using HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
                var json = await response.Content.ReadAsStringAsync();
                // The status code is never checked; an error body may still deserialize into a
                // Tram, or give null.

@@ -27,13 +27,13 @@ namespace BelriNo.Services
             ListWrapperTroncon listWrapper = new ListWrapperTroncon();
             try
             {
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 // Segment requests get 40 seconds, longer than the 30 used by the other fleet
                 // calls.
                 httpClient.Timeout = TimeSpan.FromSeconds(40);
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
                 var apiUrl = BASE_URL + "Clients/flotte/" + sid + "/troncons?date=" + date + "&page=1&itemsPerPage=20000&sortKey=datedebut&sortOrder=asc";
-                HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
+                using HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
                 var json = await response.Content.ReadAsStringAsync();
                 // The body is parsed before the status check, so a non-OK response still returns
                 // whatever fields it carried.

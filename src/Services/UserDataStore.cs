@@ -32,10 +32,10 @@ namespace BelriNo.Services
 
         public async Task<User> GetItemAsync(string identifiantSociete, string email, string password)
         {
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.Timeout = TimeSpan.FromSeconds(10);
             // Credentials go as a JSON object in the POST body.
-            var content = new StringContent(JsonConvert.SerializeObject(
+            using var content = new StringContent(JsonConvert.SerializeObject(
                     new Dictionary<string, string>()
                     {
                     { "identifiantSociete", identifiantSociete },
@@ -46,7 +46,7 @@ namespace BelriNo.Services
              Encoding.UTF8, "application/json");
             var apiUrl = BASE_URL + "/Auth/login";
 
-            HttpResponseMessage response = await httpClient.PostAsync(apiUrl, content);
+            using HttpResponseMessage response = await httpClient.PostAsync(apiUrl, content);
             var json = await response.Content.ReadAsStringAsync();
             // An empty or "null" body still yields a User, so ErrorStatusCode can always be set.
             User credentials = JsonConvert.DeserializeObject<User>(json) ?? new User();

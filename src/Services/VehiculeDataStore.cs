@@ -23,11 +23,11 @@ namespace BelriNo.Services
           
           public async Task<List<Vehicule>> GetItemAsync(String token)
           {
-               HttpClient httpClient = new HttpClient();
+               using HttpClient httpClient = new HttpClient();
                httpClient.Timeout = TimeSpan.FromSeconds(30);
                httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
                var apiUrl = BASE_URL + "/Clients/flotte";
-               HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
+               using HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
                var json = await response.Content.ReadAsStringAsync();
                // No status check and no catch; a non-list error body makes deserialization throw,
                // and a "null" body returns null.

@@ -23,14 +23,14 @@ namespace BelriNo.Services
         public async Task<VehiculeIcone> GetVehiWithIconAsync(string token,string id)
         {
             VehiculeIcone vi;
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.Timeout = TimeSpan.FromSeconds(30);
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             var apiUrl = BASE_URL + "/Vehicules/" + id;
-            HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
+            using HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
+            // An error reply throws rather than passing for a vehicle.
+            response.EnsureSuccessStatusCode();
             var json = await response.Content.ReadAsStringAsync();
-            // The status code is not checked, so an error reply may give a mostly default object
-            // or null.
             vi = (JsonConvert.DeserializeObject<VehiculeIcone>(json));
             return (vi);
         }
