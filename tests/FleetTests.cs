@@ -125,10 +125,11 @@ namespace BelriNo.Tests
             Assert.Equal(MapType.Satellite, carte.MyMap.MapType);
             ((IButtonController)page.IsTrafictMode).SendClicked();
             Assert.True(carte.MyMap.IsTrafficEnabled);
-            ((IButtonController)Button("carteMenu.png")).SendClicked();
             Assert.False(carte.InfoWindowFrame_Maps.IsVisible);
             ((IButtonController)Button("carteMenu.png")).SendClicked();
             Assert.True(carte.InfoWindowFrame_Maps.IsVisible);
+            ((IButtonController)Button("carteMenu.png")).SendClicked();
+            Assert.False(carte.InfoWindowFrame_Maps.IsVisible);
             ((IButtonController)Button("recherche.png")).SendClicked();
             Assert.False(carte.MySearchBar_fromModel_forCarteP.IsVisible);
             ((IButtonController)Button("centerMaps.png")).SendClicked();

@@ -50,6 +50,9 @@ namespace BelriNo.Tests
             var realTime = (MainPage)Phone.Detail(app);
 
             var menu = (AppMasterDetailPageMaster)((AppMasterDetailPage)app.MainPage).Master;
+            var item = menu.ListView.ItemsSource.Cast<AppMasterDetailPageMasterMenuItem>().First();
+            item.Icon = new FontImageSource { Glyph = "\uf015", FontFamily = "FontAwesome" };
+            Assert.Equal("\uf015", ((FontImageSource)item.Icon).Glyph);
             ((IButtonController)Phone.Find<ImageButton>((Grid)menu.ListView.Header)).SendClicked();
             await Phone.Until(() => Phone.Detail(app) is MainPage && Phone.Detail(app) != realTime, "logo brings back Temps Réel");
 

@@ -5,7 +5,7 @@ namespace BelriNo.ViewMenu
 
      /// <summary>
      /// Menu entry for the master page; Icon is rebuilt from IconUnicode and FontFamily on each
-     /// read, always black at size 35.
+     /// read, always black at size 35, and a font icon set on it gives them its glyph and font.
      /// </summary>
      public class AppMasterDetailPageMasterMenuItem
      {
@@ -34,7 +34,7 @@ namespace BelriNo.ViewMenu
 
                     };
                }
-               set { Icon = value; }
+               set { if (value is FontImageSource font) { IconUnicode = font.Glyph; FontFamily = font.FontFamily; } }
           }
 
 

@@ -253,14 +253,14 @@ namespace BelriNo.Views
 
                         // This replaces the frame on CarteView. Any reference to
                         // InfoWindowFrame_Maps taken before this line still points at the old
-                        // frame. The new one starts visible.
+                        // frame. The new one starts hidden, as the lines above intend.
                         parameters.InfoWindowFrame_Maps = new Frame
                         {
                                 HorizontalOptions = LayoutOptions.End,
                                 VerticalOptions = LayoutOptions.Start,
                                 WidthRequest = 25,
                                 Margin = new Thickness(0, 100, 15, 0),
-                                IsVisible = true,
+                                IsVisible = false,
                                 CornerRadius = Device.RuntimePlatform == "Android" ? 60 : 20,
                                 Content = new StackLayout
                                 {

@@ -33,6 +33,7 @@ namespace BelriNo.Views
                 return new Button
                 {
                     BackgroundColor = Color.Transparent,
+                    InputTransparent = true,
                     HeightRequest = 55.0,
                     WidthRequest = 45.0,
                     Padding = new Thickness(10.0, 0.0, 0.0, 0.0),

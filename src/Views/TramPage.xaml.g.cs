@@ -18,6 +18,7 @@ namespace BelriNo.Views {
                 Xamarin.Forms.NavigationPage navigationPage = new Xamarin.Forms.NavigationPage(new AccessPage());
                 Xamarin.Forms.NavigationPage.SetHasNavigationBar(navigationPage.CurrentPage, false);
                 Xamarin.Forms.Application.Current.MainPage = navigationPage;
+                return;
             }
             TramViewModel.LoadItemsCommand.Execute(null);
             this.BindingContext = TramViewModel;
@@ -32,6 +33,7 @@ namespace BelriNo.Views {
                 Xamarin.Forms.NavigationPage navigationPage = new Xamarin.Forms.NavigationPage(new AccessPage());
                 Xamarin.Forms.NavigationPage.SetHasNavigationBar(navigationPage.CurrentPage, false);
                 Xamarin.Forms.Application.Current.MainPage = navigationPage;
+                return;
             }
             TramViewModel.LoadItemsCommand.Execute(null);
             BindingContext = TramViewModel;

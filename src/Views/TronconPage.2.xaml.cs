@@ -200,13 +200,14 @@ namespace BelriNo.Views
 
         /// <summary>
         /// Each icon is a transparent overlay placed in the same grid cell as a coloured button; it
-        /// has no command, so taps on the icon do not reach the button underneath.
+        /// has no command and lets taps through to the button underneath.
         /// </summary>
         private static Button CreateIconButton(string glyph)
         {
             return new Button
             {
                 BackgroundColor = Color.Transparent,
+                InputTransparent = true,
                 HeightRequest = 55,
                 WidthRequest = 45,
                 Padding = new Thickness(10, 0, 0, 0),
