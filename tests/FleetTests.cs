@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using BelriNo.Models;
@@ -40,6 +41,13 @@ namespace BelriNo.Tests
             Assert.Equal(carte.Vehicules.Select(v => v.Sid), (await App.VehiculeDB.GetVehiculesAsync()).Select(v => v.Sid));
             Assert.Equal("2 Boulevard Saint-Michel, 75006 Paris", (await App.GeoAdresseLocalDB.GetGeoAdresseAsync(48.8462, 2.3372)).Adresse);
             await Phone.Until(() => carte.Vehicules.All(v => v.Icone != null), "icons");
+
+            var printed = Phone.Printed.Length;
+            var unknown = new Vehicule { Sid = "V999" };
+            new VehiculeIconeViewModel(new ObservableCollection<Vehicule> { carte.Vehicules[0], unknown, carte.Vehicules[1] }).LoadVehiWithIconCommand.Execute(null);
+            await Phone.Until(() => Phone.Printed.Substring(printed).Contains("Vehicule Icone"), "icon failed");
+            await Task.Delay(500);
+            Assert.Equal(3, (await App.VehiculeDB.GetVehiculesAsync()).Count);
 
             carte.MyRefreshView_fromModel.IsRefreshing = true;
             await Phone.Until(() => !carte.MyRefreshView_fromModel.IsRefreshing, "refresh ended");

@@ -18,6 +18,8 @@ namespace BelriNo.Tests
 
             var app = await Phone.SignIn();
             await Phone.Shows<ExplicationPage>(app);
+            var help = (ExplicationPage)Phone.Detail(app);
+            await Phone.Until(() => !help.RapportJViewModel.IsBusy, "vehicles stored");
 
             await Phone.Choose<MainPage>(app, "Temps Réel");
             app = await Phone.SignIn();

@@ -99,12 +99,17 @@ namespace BelriNo.Tests
             Assert.Equal((48.8650 + 48.8480) / 2, map.VisibleRegion.Center.Latitude, 6);
             map.Polylines[0].SendTap();
             await Phone.Toast("⏱️ 00 h 20 min");
+            Assert.True(trip.TramViewModel.TramSelected(view.TronconsListe[0].AdresseDepart));
+            Assert.Same(map.Pins[0], map.SelectedPin);
 
             ((IButtonController)Phone.Find<Button>(view.MyTronconsListe_fromRapportViewModel, b => b.Text == "Trame du jour")).SendClicked();
             var day = (TramPage)Modal(daily);
             await Phone.Until(() => day.TramViewModel.MyMap.Polylines.Count == 3 && !day.TramViewModel.IsBusy, "day drawn");
             Assert.Equal(view.TronconsListe.Select(t => Color.FromHex(t.Color)), day.TramViewModel.MyMap.Polylines.Select(p => p.StrokeColor));
             Assert.Equal(6, day.TramViewModel.MyMap.Pins.Count);
+            day.TramViewModel.LoadItemsCommand.Execute(null);
+            await Phone.Until(() => !day.TramViewModel.IsBusy, "day drawn again");
+            Assert.Equal(3, day.TramViewModel.MyMap.Polylines.Count);
 
             view.PickerTroncon.SelectedIndex = 2;
             await Phone.Until(() => !view.IsBusy, "vehicle chosen");

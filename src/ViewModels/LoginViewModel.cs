@@ -97,7 +97,7 @@ namespace BelriNo.ViewModels
                             }
                         }
                     }
-                    catch (Exception) { }
+                    catch (Exception) { UserDialogs.Instance.Toast("Erreur, réessayez ultérieurement.", TimeSpan.FromSeconds(4)); }
                     finally
                     {
                         // Loading

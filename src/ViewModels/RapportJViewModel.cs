@@ -151,6 +151,10 @@ namespace BelriNo.ViewModels
                 {
                     return;
                 }
+                finally
+                {
+                    IsBusy = false;
+                }
             });
 
             try
@@ -286,8 +290,7 @@ namespace BelriNo.ViewModels
             try
             {
                 SauvegardeVehicules.Clear();
-                // .Result blocks the calling thread until the database read finishes.
-                var DsvTable = App.VehiculeDB.GetVehiculesAsync().Result;
+                var DsvTable = await App.VehiculeDB.GetVehiculesAsync();
                 if (DsvTable != null && DsvTable.Count >= 0)
                 {
                     // The list was cleared just above, so the copy from the database always runs

@@ -149,7 +149,7 @@ namespace BelriNo.ViewModels
             {
                 // recupérer en bdd la liste des vehicules
 
-                List<Vehicule> listeVehicules = App.VehiculeDB.GetVehiculesAsync().Result;
+                List<Vehicule> listeVehicules = await App.VehiculeDB.GetVehiculesAsync();
 
 
                 if (listeVehicules != null)

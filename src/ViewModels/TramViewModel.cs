@@ -98,6 +98,7 @@ namespace BelriNo.ViewModels
 
                     Pins.Clear();
                     MyMap.Pins.Clear();
+                    MyMap.Polylines.Clear();
 
                     var tramDataStore = new TramDataStore();
                     var token = Token;
@@ -110,8 +111,7 @@ namespace BelriNo.ViewModels
                     Tram tram = await tramDataStore.GetItemsAsync(token, sid, dateDebut, dateFin);
 
                     // At least two points are needed for a line and for distinct start and end
-                    // pins; with fewer, only a toast is shown and the map keeps its previous
-                    // content.
+                    // pins; with fewer, only a toast is shown over the emptied map.
                     if (tram == null || tram.trames == null || tram.trames.Count < 2)
                     {
                         ToastConfig.DefaultPosition = ToastPosition.Top;
@@ -199,6 +199,7 @@ namespace BelriNo.ViewModels
                 }
                 catch (Exception p)
                 {
+                    UserDialogs.Instance.Toast("Erreur, réessayez ulterieurement.", TimeSpan.FromSeconds(3));
                 }
                 finally
                 {
@@ -254,6 +255,7 @@ namespace BelriNo.ViewModels
 
                     Pins.Clear();
                     MyMap.Pins.Clear();
+                    MyMap.Polylines.Clear();
                     ListeCoordonnes.Clear();
 
                     // Number shown on each arrival pin, starting at 1.
@@ -369,6 +371,7 @@ namespace BelriNo.ViewModels
                 }
                 catch (Exception p)
                 {
+                    UserDialogs.Instance.Toast("Erreur, réessayez ulterieurement.", TimeSpan.FromSeconds(3));
                 }
                 finally
                 {
@@ -451,7 +454,7 @@ namespace BelriNo.ViewModels
 
             foreach (CoordonneeTram p in ListeCoordonnes)
             {
-                if (ListeCoordonnes == null)
+                if (ListeCoordonnes != null)
                 {
                     // Only points with positive latitude and longitude are used, and only while a
                     // pin exists at the same index.

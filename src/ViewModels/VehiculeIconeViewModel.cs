@@ -54,9 +54,11 @@ namespace BelriNo.ViewModels
                         Console.WriteLine("\nSource      ---\n{0}", e1.Source);
                         Console.WriteLine("\nStackTrace   ---\n{0}", e1.StackTrace);
                         Console.WriteLine("\nTargetSite  ---\n{0}", e1.TargetSite);
+                        // A partial list would cost the store the vehicles after the failed one.
+                        VehiculesBd = null;
                     }
-                    // VehiculesBd is never null here, so the local store is always wiped and
-                    // refilled, even with an empty or partial list.
+                    // VehiculesBd is null only when an icon failed, and the store is then kept as
+                    // it was.
                     if (VehiculesBd != null)
                     {
                         // Delete runs before insert, so the store holds only this run's vehicles;
