@@ -1,15 +1,15 @@
 using Xamarin.Forms;
 
 /// <summary>
-/// An image that turns, one turn every RotationLenght milliseconds, while IsRunning is true.
+/// An image that turns, one turn every RotationLength milliseconds, while IsRunning is true.
 /// </summary>
 public class CustomLoader : Image
 {
     public static readonly BindableProperty IsRunningProperty =
         BindableProperty.Create(nameof(IsRunning), typeof(bool), typeof(CustomLoader), false, propertyChanged: OnIsRunningChanged);
 
-    public static readonly BindableProperty RotationLenghtProperty =
-        BindableProperty.Create(nameof(RotationLenght), typeof(int), typeof(CustomLoader), 1000);
+    public static readonly BindableProperty RotationLengthProperty =
+        BindableProperty.Create(nameof(RotationLength), typeof(int), typeof(CustomLoader), 1000);
 
     public bool IsRunning
     {
@@ -17,10 +17,10 @@ public class CustomLoader : Image
         set { SetValue(IsRunningProperty, value); }
     }
 
-    public int RotationLenght
+    public int RotationLength
     {
-        get { return (int)GetValue(RotationLenghtProperty); }
-        set { SetValue(RotationLenghtProperty, value); }
+        get { return (int)GetValue(RotationLengthProperty); }
+        set { SetValue(RotationLengthProperty, value); }
     }
 
     static async void OnIsRunningChanged(BindableObject bindable, object oldValue, object newValue)
@@ -31,7 +31,7 @@ public class CustomLoader : Image
             ViewExtensions.CancelAnimations(loader);
             return;
         }
-        while (loader.IsRunning && !await loader.RotateTo(360, (uint)loader.RotationLenght, Easing.Linear))
+        while (loader.IsRunning && !await loader.RotateTo(360, (uint)loader.RotationLength, Easing.Linear))
             loader.Rotation = 0;
     }
 }

@@ -122,7 +122,7 @@ namespace BelriNo.ViewModels
         /// <summary>
         /// Reloads the segments each time the daily tab appears.
         /// </summary>
-        public void Loadques(double width)
+        public void LoadTroncons(double width)
         {
             LoadTronconCommand.Execute(null);
         }

@@ -153,7 +153,7 @@ namespace BelriNo.Views
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 Source = CreateFontAwesomeSource("\uF110", Color.Black, 40)
             };
-            loader.SetValue(CustomLoader.RotationLenghtProperty, 2500);
+            loader.SetValue(CustomLoader.RotationLengthProperty, 2500);
             loader.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsBusy"));
             loader.SetBinding(CustomLoader.IsRunningProperty, new Binding("IsBusy"));
             loaderStack.Children.Add(loader);
@@ -257,7 +257,7 @@ namespace BelriNo.Views
         /// </summary>
         protected override void OnAppearing()
         {
-            ((RapportViewModel)BindingContext).Loadques(Application.Current.MainPage.Width);
+            ((RapportViewModel)BindingContext).LoadTroncons(Application.Current.MainPage.Width);
 
             base.OnAppearing();
         }
@@ -270,7 +270,7 @@ namespace BelriNo.Views
 
         private object LoadTronconItem()
         {
-            return new y { root = this }.LoadDataTemplate();
+            return new ItemTemplateLoader { root = this }.LoadDataTemplate();
         }
     }
 

@@ -4,7 +4,7 @@ namespace BelriNo.Views {
 
     public partial class TronconPage : global::Xamarin.Forms.ContentPage {
 
-        private sealed partial class y {
+        private sealed class ItemTemplateLoader {
 
             internal TronconPage root;
 
