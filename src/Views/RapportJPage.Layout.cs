@@ -22,8 +22,8 @@ namespace BelriNo.Views
         /// </summary>
         private void InitializeComponent()
         {
-            var buttonColor = new Color(0.12941177189350128, 0.5882353186607361, 0.9529411792755127, 1.0);
-            var minimumDate = new DateTime(637134336000000000);
+            var buttonColor = Color.FromHex("#2196F3");
+            var minimumDate = new DateTime(2020, 1, 1);
             string iconFont = Device.RuntimePlatform == Device.iOS || Device.RuntimePlatform == Device.Android
                 ? "FontAwesome"
                 : null;
@@ -92,7 +92,7 @@ namespace BelriNo.Views
             RegisterName("PickerDateTwo2", PickerDateTwo2);
             RegisterName("PickerRapportJ", PickerRapportJ);
 
-            BackgroundColor = new Color(1.0, 1.0, 1.0, 0.5843137502670288);
+            BackgroundColor = Color.FromHex("#95FFFFFF");
 
             MyStackRj.VerticalOptions = LayoutOptions.FillAndExpand;
 
@@ -254,14 +254,7 @@ namespace BelriNo.Views
 
             RjListView.Header = ButtonPickerRj;
 
-            var itemTemplate = new DataTemplate();
-            var itemTemplateLoader = new ItemTemplateLoader
-            {
-                parentValues = new object[] { itemTemplate, RjListView, MyStackRj, this },
-                root = this
-            };
-            ((Xamarin.Forms.Internals.IDataTemplate)itemTemplate).LoadTemplate = itemTemplateLoader.LoadDataTemplate;
-            RjListView.ItemTemplate = itemTemplate;
+            RjListView.ItemTemplate = new DataTemplate(new ItemTemplateLoader { root = this }.LoadDataTemplate);
 
             MyStackRj.Children.Add(RjListView);
             Content = MyStackRj;

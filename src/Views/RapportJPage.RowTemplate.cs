@@ -6,8 +6,6 @@ namespace BelriNo.Views {
 
         private sealed class ItemTemplateLoader {
 
-            internal object[] parentValues;
-
             internal RapportJPage root;
 
             /// <summary>
