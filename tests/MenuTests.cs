@@ -62,7 +62,7 @@ namespace BelriNo.Tests
             Assert.True(realTime.CartePage.SendBackButtonPressed());
             Assert.Same(realTime.ListePage, realTime.CurrentPage);
 
-            reports.PageRapportJ();
+            reports.PageJournalier();
             Assert.True(reports.TronconPage.SendBackButtonPressed());
             Assert.Same(reports.RapportJPage, reports.CurrentPage);
 

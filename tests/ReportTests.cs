@@ -77,7 +77,7 @@ namespace BelriNo.Tests
             await Phone.Until(() => view.TronconsListe.Count == 1 && !view.IsBusy, "other vehicle's day");
 
             view.TronconsListe.Clear();
-            reports.PageRapportJ();
+            reports.PageJournalier();
             reports.TronconPage.SendAppearing();
             await Phone.Until(() => view.TronconsListe.Count == 1, "reloaded on appearing");
         });

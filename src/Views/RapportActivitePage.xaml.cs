@@ -81,7 +81,7 @@ namespace BelriNo.Views
                         break;
                 }
 
-                // Insertion order fixes the indexes that PageRapportJ0 (0) and PageRapportJ (1)
+                // Insertion order fixes the indexes that PagePeriode (0) and PageJournalier (1)
                 // select.
                 Children.Insert(0, RapportJPage);
 
@@ -115,7 +115,7 @@ namespace BelriNo.Views
         /// <summary>
         /// Selects index 1, the daily tab.
         /// </summary>
-        public void PageRapportJ()
+        public void PageJournalier()
         {
             CurrentPage = Children[1];
         }
@@ -123,7 +123,7 @@ namespace BelriNo.Views
         /// <summary>
         /// Selects index 0, the period tab.
         /// </summary>
-        public void PageRapportJ0()
+        public void PagePeriode()
         {
             CurrentPage = Children[0];
         }

@@ -122,7 +122,7 @@ namespace BelriNo.Views
                 RapportJ itemsSelected = (RapportJ)((BindableObject)sender).BindingContext;
                 // The view switches to the segment page only when DaySelected returns true.
                 if (MainPageRapports.TronconPage.DaySelected(itemsSelected.DateStr, PickerRapportJ))
-                    MainPageRapports.PageRapportJ();
+                    MainPageRapports.PageJournalier();
                 // Clearing the selection means no row stays highlighted after a tap.
                 RjListView.SelectedItem = null;
             }

@@ -263,7 +263,7 @@ namespace BelriNo.Views
             {
                 // Back always returns to the report page's default day view; returning true stops
                 // the platform from also popping the page, even when that call throws.
-                MainPageRapports.PageRapportJ0();
+                MainPageRapports.PagePeriode();
             }
             catch (Exception exception)
             {
