@@ -129,9 +129,9 @@ namespace BelriNo.Tests
             Assert.Null(carte.MyMap.SelectedPin);
 
             ImageButton Button(string icon) => Phone.Find<ImageButton>(page, b => ((FileImageSource)b.Source).File == icon);
-            ((IButtonController)page.IsStreetMode).SendClicked();
+            ((IButtonController)page.StreetModeButton).SendClicked();
             Assert.Equal(MapType.Satellite, carte.MyMap.MapType);
-            ((IButtonController)page.IsTrafictMode).SendClicked();
+            ((IButtonController)page.TraficModeButton).SendClicked();
             Assert.True(carte.MyMap.IsTrafficEnabled);
             Assert.False(carte.InfoWindowFrame_Maps.IsVisible);
             ((IButtonController)Button("carteMenu.png")).SendClicked();

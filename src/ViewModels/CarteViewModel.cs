@@ -35,7 +35,7 @@ namespace BelriNo.ViewModels
         public ImageButton GreenButton { get; set; }
 
         public bool WindowFrameClosing { get; set; }
-        public bool ParaemtresFrameClosing { get; set; }
+        public bool ParametresFrameClosing { get; set; }
         public string VehiculeFocus { get; set; }
 
         /// <summary>

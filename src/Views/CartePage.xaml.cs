@@ -16,8 +16,8 @@ namespace BelriNo.Views
                 /// MainPage.CarteView.
                 /// </summary>
                 public MainPage MainPage { get; set; }
-                public ImageButton IsStreetMode { get; set; }
-                public ImageButton IsTrafictMode { get; set; }
+                public ImageButton StreetModeButton { get; set; }
+                public ImageButton TraficModeButton { get; set; }
                 public ImageButton MenuBtn { get; set; }
 
 
@@ -41,7 +41,7 @@ namespace BelriNo.Views
                         this.MainPage = MainPage;
                         // These two lines act on the frame CarteView holds before the constructor
                         // builds a new InfoWindowFrame_Maps further down.
-                        MainPage.CarteView.ParaemtresFrameClosing = true;
+                        MainPage.CarteView.ParametresFrameClosing = true;
                         MainPage.CarteView.InfoWindowFrame_Maps.IsVisible = false;
                         // Every SetBinding path below, such as "SelectedVehicule.KmH" or
                         // "activityIndicator.IsRunning", resolves against CarteView.
@@ -105,7 +105,7 @@ namespace BelriNo.Views
                         recherche.Clicked += IsRecherche_Clicked;
 
                         // BOUTON DU MODE SATELLITE
-                        var Isstreet = new ImageButton
+                        StreetModeButton = new ImageButton
                         {
                                 Source = "Satellite.png",
                                 HeightRequest = 40,
@@ -113,12 +113,10 @@ namespace BelriNo.Views
                                 BackgroundColor = Color.Transparent
                         };
                         // The icon is swapped on every click to show the current map type.
-                        Isstreet.Clicked += IsStreetMode_Clicked;
-                        // Kept so IsStreetMode_Clicked can swap the icon.
-                        IsStreetMode = Isstreet;
+                        StreetModeButton.Clicked += IsStreetMode_Clicked;
 
                         // BOUTON DU MODE TRAFIC
-                        var Istrafic = new ImageButton
+                        TraficModeButton = new ImageButton
                         {
                                 Source = "trafic.png",
                                 HeightRequest = 40,
@@ -126,9 +124,7 @@ namespace BelriNo.Views
                                 BackgroundColor = Color.Transparent
                         };
                         // The icon is swapped on every click to show the traffic layer state.
-                        Istrafic.Clicked += IsTraficMode_Clicked;
-                        // Kept so IsTraficMode_Clicked can swap the icon.
-                        IsTrafictMode = Istrafic;
+                        TraficModeButton.Clicked += IsTraficMode_Clicked;
                         // MenuBtn opens and closes the map-settings frame built below.
                         MenuBtn.Clicked += MenuBtn_Clicked;
 
@@ -248,13 +244,10 @@ namespace BelriNo.Views
                         // is.
                         FermerParametresCartesFrame.Clicked += FermerParametresCartes;
 
-                        // --
-                        var parameters = MainPage.CarteView;
-
                         // This replaces the frame on CarteView. Any reference to
                         // InfoWindowFrame_Maps taken before this line still points at the old
                         // frame. The new one starts hidden, as the lines above intend.
-                        parameters.InfoWindowFrame_Maps = new Frame
+                        MainPage.CarteView.InfoWindowFrame_Maps = new Frame
                         {
                                 HorizontalOptions = LayoutOptions.End,
                                 VerticalOptions = LayoutOptions.Start,
@@ -280,8 +273,8 @@ namespace BelriNo.Views
                                                         HorizontalOptions = LayoutOptions.Start,
                                                         Children = {
                                                                 recherche,
-                                                                Isstreet,
-                                                                Istrafic,
+                                                                StreetModeButton,
+                                                                TraficModeButton,
                                                         }
                                                 },
 
@@ -290,9 +283,9 @@ namespace BelriNo.Views
 
                         };
 
-                        // This is a separate layout from the lower-case top, holding only the
-                        // recentre button at the bottom-right.
-                        var TOP = new StackLayout
+                        // A separate layout from top, holding only the recentre button at the
+                        // bottom-right.
+                        var recentrerLayout = new StackLayout
                         {
                                 Orientation = StackOrientation.Vertical,
                                 VerticalOptions = LayoutOptions.End,
@@ -383,7 +376,7 @@ namespace BelriNo.Views
                                         ActiInd,
                                         MainPage.CarteView.InfoWindowFrame,
                                         MainPage.CarteView.InfoWindowFrame_Maps,
-                                        TOP,
+                                        recentrerLayout,
                                 }
                         };
                         // Spacing 0 keeps the search bar flush with the map, and hiding the bar
@@ -427,7 +420,7 @@ namespace BelriNo.Views
                 // Bouton pour fermer la fenêtre des paramètres de la carte
                 private void FermerParametresCartes(object sender, EventArgs e)
                 {
-                        MainPage.CarteView.ParaemtresFrameClosing = true;
+                        MainPage.CarteView.ParametresFrameClosing = true;
                         MainPage.CarteView.InfoWindowFrame_Maps.IsVisible = false;
                 }
 
@@ -459,12 +452,12 @@ namespace BelriNo.Views
                                 if (MainPage.CarteView.MyMap.MapType == MapType.Satellite)
                                 {
                                         MainPage.CarteView.MyMap.MapType = MapType.Street;
-                                        IsStreetMode.Source = "Satellite.png";
+                                        StreetModeButton.Source = "Satellite.png";
                                 }
                                 else
                                 {
                                         MainPage.CarteView.MyMap.MapType = MapType.Satellite;
-                                        IsStreetMode.Source = "SatelliteNot.png";
+                                        StreetModeButton.Source = "SatelliteNot.png";
                                 }
 
                         }
@@ -482,14 +475,14 @@ namespace BelriNo.Views
                 {
 
                         // Opening the map-settings frame sets no flag. Closing it sets
-                        // ParaemtresFrameClosing, the same as the frame's own close button.
+                        // ParametresFrameClosing, the same as the frame's own close button.
                         if (MainPage.CarteView.InfoWindowFrame_Maps.IsVisible == false)
                         {
                                 MainPage.CarteView.InfoWindowFrame_Maps.IsVisible = true;
                         }
                         else
                         {
-                                MainPage.CarteView.ParaemtresFrameClosing = true;
+                                MainPage.CarteView.ParametresFrameClosing = true;
                                 MainPage.CarteView.InfoWindowFrame_Maps.IsVisible = false;
                         }
                 }
@@ -502,12 +495,12 @@ namespace BelriNo.Views
                                 if (MainPage.CarteView.MyMap.IsTrafficEnabled == true)
                                 {
                                         MainPage.CarteView.MyMap.IsTrafficEnabled = false;
-                                        IsTrafictMode.Source = "trafic.png";
+                                        TraficModeButton.Source = "trafic.png";
                                 }
                                 else
                                 {
                                         MainPage.CarteView.MyMap.IsTrafficEnabled = true;
-                                        IsTrafictMode.Source = "traficnot.png";
+                                        TraficModeButton.Source = "traficnot.png";
                                 }
                         }
                         catch (Exception ex)
