@@ -76,8 +76,7 @@ namespace BelriNo.ViewMenu
                     // the login page opens like any other entry.
                     if (Preferences.Get("my_token", "").Length > 0 && Preferences.Get("my_mdp", "").Length > 0)
                     {
-                        AboutViewModel a = new AboutViewModel();
-                        a.DeconnexionCommand.Execute(null);
+                        new AboutViewModel().DeconnexionCommand.Execute(null);
                         return;
                     }
                 }

@@ -61,10 +61,6 @@ namespace BelriNo.ViewMenu
 
             BindingContext = new AppMasterDetailPageMasterViewModel();
             ListView = MenuItemsListView;
-            // This local copy is never used; the header binds to the view model's nom_Cookies
-            // instead.
-            String nom_Cookies = Preferences.Get("my_prenom","");
-           
         }
 
         public void TapGestureRecognizer_LogOut(object sender ,EventArgs e)
@@ -83,10 +79,8 @@ namespace BelriNo.ViewMenu
         {
             try
             {
-                // Boxed then unboxed to int; 0 selects the initial state of AppMasterDetailPage.
-                object etat = 0;
-                var mvm = new AppMasterDetailPage((int)etat);
-                Application.Current.MainPage = mvm;
+                // Id 0 opens the first menu page, Temps Réel.
+                Application.Current.MainPage = new AppMasterDetailPage(0);
             }
             catch(Exception ex)
             {

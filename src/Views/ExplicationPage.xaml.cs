@@ -81,11 +81,11 @@ namespace BelriNo.Views
         {
             try
             {
-                NavigationPage fdp = new NavigationPage(new AccessPage());
-                NavigationPage.SetHasNavigationBar(fdp.CurrentPage, false);
+                NavigationPage navigationPage = new NavigationPage(new AccessPage());
+                NavigationPage.SetHasNavigationBar(navigationPage.CurrentPage, false);
                 // Replacing MainPage discards this page's navigation stack, so back cannot return
                 // here afterwards.
-                Application.Current.MainPage = fdp;
+                Application.Current.MainPage = navigationPage;
                 // Returning true tells Xamarin.Forms the back press was handled, so the default
                 // pop or app exit does not also run.
                 return true;
