@@ -62,8 +62,8 @@ namespace BelriNo.ViewModels
             Sid = sid;
 
             LowestLat = 9999;
-            HighestLat = -9999; ;
-            LowestLong = 9999; ;
+            HighestLat = -9999;
+            LowestLong = 9999;
             HighestLong = -9999;
             FinalLat = 0;
             FinalLong = 0;
@@ -101,14 +101,12 @@ namespace BelriNo.ViewModels
                     MyMap.Polylines.Clear();
 
                     var tramDataStore = new TramDataStore();
-                    var token = Token;
-                    var sid = Sid;
                     // Dates are sent as minute-precision strings, so seconds in DateDebut and
                     // DateFin are dropped from the request.
                     var dateDebut = Item.DateDebut.ToString("yyyy-MM-dd HH:mm");
                     var dateFin = Item.DateFin.ToString("yyyy-MM-dd HH:mm");
 
-                    Tram tram = await tramDataStore.GetItemsAsync(token, sid, dateDebut, dateFin);
+                    Tram tram = await tramDataStore.GetItemsAsync(Token, Sid, dateDebut, dateFin);
 
                     // At least two points are needed for a line and for distinct start and end
                     // pins; with fewer, only a toast is shown over the emptied map.
@@ -124,25 +122,23 @@ namespace BelriNo.ViewModels
                         return;
                     }
 
-                    var ok = tram.trames;
-
-                    ListeCoordonnes = ok;
+                    ListeCoordonnes = tram.trames;
 
                     var polyline = new Polyline();
                     polyline.IsClickable = true;
-                    polyline.StrokeColor = Color.FromHex("#3388ff"); ;
+                    polyline.StrokeColor = Color.FromHex("#3388ff");
                     polyline.StrokeWidth =5f;
                     // Tag is set twice, so only the average-speed text is kept.
                     polyline.Tag = "Vitesse maximum  " + tram.VitesseMaxi;
                     polyline.Tag = "Vitesse moyenne  " + tram.VitesseMoyenne;
 
-                    foreach (CoordonneeTram co in ok)
+                    foreach (CoordonneeTram co in tram.trames)
                     {
                         polyline.Positions.Add(new Position(co.Lat, co.Lon));
                     }
 
 
-                    var i = new Pin
+                    var depart = new Pin
                     {
                         Position = new Position(ListeCoordonnes[0].Lat, ListeCoordonnes[0].Lon),
                         Address = (tram.AdresseDepart != null && tram.AdresseDepart != "") ? tram.AdresseDepart : ((Item.AdresseDepart != null && Item.AdresseDepart != "") ? Item.AdresseDepart : ""),
@@ -156,7 +152,7 @@ namespace BelriNo.ViewModels
                     // the last point.
                     int n = ListeCoordonnes.Count;
 
-                    var j = new Pin
+                    var arrivee = new Pin
                     {
                         Position = new Position(ListeCoordonnes[n - 1].Lat, ListeCoordonnes[n - 1].Lon),
                         Address = (tram.AdresseArrivee != null && tram.AdresseArrivee != "") ? tram.AdresseArrivee : ((Item.AdresseFinale != null && Item.AdresseFinale != "") ? Item.AdresseFinale : ""),
@@ -167,7 +163,7 @@ namespace BelriNo.ViewModels
                     polyline.IsClickable = true;
                     try
                     {
-                        SendMarkerClick(i);
+                        SendMarkerClick(depart);
                         // The handler captures this trip's tram, so tapping the line always shows
                         // the figures of its own trip. NbKms is cast to int, so 3.9 km is shown as
                         // "3 Km".
@@ -186,8 +182,8 @@ namespace BelriNo.ViewModels
                     {
                     }
 
-                    MyMap.Pins.Add(i);
-                    MyMap.Pins.Add(j);
+                    MyMap.Pins.Add(depart);
+                    MyMap.Pins.Add(arrivee);
                     MyMap.Polylines.Add(polyline);
 
                     // Short pause after adding the pins and the line, before the map is moved to
@@ -220,8 +216,8 @@ namespace BelriNo.ViewModels
             Sid = sid;
 
             LowestLat = 9999;
-            HighestLat = -9999; ;
-            LowestLong = 9999; ;
+            HighestLat = -9999;
+            LowestLong = 9999;
             HighestLong = -9999;
             FinalLat = 0;
             FinalLong = 0;
@@ -281,8 +277,6 @@ namespace BelriNo.ViewModels
                             if (tram != null && tram.trames != null && tram.trames.Count >= 2)
                             {
 
-                                var ok = tram.trames;
-
                                 var polyline = new Polyline();
                                 polyline.IsClickable = true;
                                 // Item.Color is passed to Color.FromHex, so each segment has to
@@ -292,14 +286,14 @@ namespace BelriNo.ViewModels
                                 polyline.Tag = "Vitesse maximum  " + tram.VitesseMaxi;
                                 polyline.Tag = "Vitesse moyenne  " + tram.VitesseMoyenne;
 
-                                foreach (CoordonneeTram co in ok)
+                                foreach (CoordonneeTram co in tram.trames)
                                 {
                                     ListeCoordonnes.Add(co);
                                     polyline.Positions.Add(new Position(co.Lat, co.Lon));
                                 }
-                                var i = new Pin
+                                var depart = new Pin
                                 {
-                                    Position = new Position(ok[0].Lat, ok[0].Lon), 
+                                    Position = new Position(tram.trames[0].Lat, tram.trames[0].Lon), 
                                     Address = (tram.AdresseDepart != null && tram.AdresseDepart != "") ? tram.AdresseDepart : ((Item.AdresseDepart != null && Item.AdresseDepart != "") ? Item.AdresseDepart : ""),
                                     Label = tram.DateDebutStr,
                                     Type = PinType.Place,
@@ -312,7 +306,7 @@ namespace BelriNo.ViewModels
                                 // is this segment's end point.
                                 int n = ListeCoordonnes.Count;
 
-                                var j = new Pin
+                                var arrivee = new Pin
                                 {
                                     Position = new Position(ListeCoordonnes[n - 1].Lat, ListeCoordonnes[n - 1].Lon), 
                                     Address = (tram.AdresseArrivee != null && tram.AdresseArrivee != "")? tram.AdresseArrivee : ((Item.AdresseFinale != null && Item.AdresseFinale != "") ? Item.AdresseFinale : ""),
@@ -324,7 +318,7 @@ namespace BelriNo.ViewModels
                                 polyline.IsClickable = true;
                                 try
                                 {
-                                    SendMarkerClick(i);
+                                    SendMarkerClick(depart);
                                     polyline.Clicked += (sender, e) =>
                                     {
                                         ToastConfig.DefaultPosition = ToastPosition.Top;
@@ -341,8 +335,8 @@ namespace BelriNo.ViewModels
                                 }
 
 
-                                MyMap.Pins.Add(i);
-                                MyMap.Pins.Add(j);
+                                MyMap.Pins.Add(depart);
+                                MyMap.Pins.Add(arrivee);
                                 MyMap.Polylines.Add(polyline);
 
                             }
