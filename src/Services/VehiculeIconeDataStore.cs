@@ -22,7 +22,6 @@ namespace BelriNo.Services
      
         public async Task<VehiculeIcone> GetVehiWithIconAsync(string token,string id)
         {
-            VehiculeIcone vi;
             using HttpClient httpClient = new HttpClient();
             httpClient.Timeout = TimeSpan.FromSeconds(30);
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
@@ -31,8 +30,7 @@ namespace BelriNo.Services
             // An error reply throws rather than passing for a vehicle.
             response.EnsureSuccessStatusCode();
             var json = await response.Content.ReadAsStringAsync();
-            vi = (JsonConvert.DeserializeObject<VehiculeIcone>(json));
-            return (vi);
+            return JsonConvert.DeserializeObject<VehiculeIcone>(json);
         }
     }
 }

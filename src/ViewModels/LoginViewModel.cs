@@ -59,27 +59,26 @@ namespace BelriNo.ViewModels
                         // "AB12". The password keeps its spaces.
                         ItemUser.IdentifiantSociete = ItemUser.IdentifiantSociete.Replace(" ","");
                         ItemUser.Email = ItemUser.Email.Replace(" ", "");
-                        UserDataStore item = new UserDataStore();
-                        User c = await item.GetItemAsync(ItemUser.IdentifiantSociete, ItemUser.Email, ItemUser.Password);
-                        if (c != null)
+                        User user = await new UserDataStore().GetItemAsync(ItemUser.IdentifiantSociete, ItemUser.Email, ItemUser.Password);
+                        if (user != null)
                         {
                             // An error text and a token are checked separately, so a response
                             // carrying both shows the toast and still signs in.
-                            if (c.ErrorStatusCode.Length > 0)
+                            if (user.ErrorStatusCode.Length > 0)
                             {
-                                UserDialogs.Instance.Toast(c.ErrorStatusCode, TimeSpan.FromSeconds(4));
+                                UserDialogs.Instance.Toast(user.ErrorStatusCode, TimeSpan.FromSeconds(4));
                                 // These defaults are set after the toast is shown, so they take
                                 // effect from the next toast onward.
                                 ToastConfig.DefaultPosition = ToastPosition.Top;
                                 ToastConfig.DefaultMessageTextColor = System.Drawing.Color.White;
                                 ToastConfig.DefaultBackgroundColor = System.Drawing.Color.Black;
                             }
-                            if (c.Token != null)
+                            if (user.Token != null)
                             {
                                 Preferences.Set("my_identifiantSociete", ItemUser.IdentifiantSociete);
                                 Preferences.Set("my_email", ItemUser.Email);
-                                Preferences.Set("my_nom", c.Nom);
-                                Preferences.Set("my_prenom", c.Prenom);
+                                Preferences.Set("my_nom", user.Nom);
+                                Preferences.Set("my_prenom", user.Prenom);
                                 try
                                 {
                                     // The password goes to secure storage and any plain
@@ -89,7 +88,7 @@ namespace BelriNo.ViewModels
                                     Preferences.Remove("my_mdp");
                                 }
                                 catch (Exception) { }
-                                Preferences.Set("my_token", c.Token);
+                                Preferences.Set("my_token", user.Token);
                                 // The main page is replaced before the pop, so the pop runs on the
                                 // navigation passed in, not on the new page.
                                 Application.Current.MainPage = new AppMasterDetailPage();

@@ -128,9 +128,7 @@ namespace BelriNo.ViewModels
                     // The in-memory list is emptied here, but this command refills only the local
                     // database. The picker command copies it back.
                     SauvegardeVehicules.Clear();
-                    List<Vehicule> savVehicule = new List<Vehicule>();
-                    VehiculeDataStore item = new VehiculeDataStore();
-                    savVehicule = await item.GetItemAsync(Token);
+                    List<Vehicule> savVehicule = await new VehiculeDataStore().GetItemAsync(Token);
                     // Running vehicles sort first because false orders before true, then by
                     // make-model and plate.
                     var enMarches = savVehicule
@@ -138,13 +136,12 @@ namespace BelriNo.ViewModels
                                     .ThenBy(x => x.MarqueModele)
                                     .ThenBy(x => x.Immatriculation)
                                     .ToList();
-                    var DsvTable = enMarches;
-                    if (DsvTable != null)
+                    if (enMarches != null)
                     {
                         // The local table is fully replaced, so a fetch that throws before this
                         // point leaves the previous rows in place.
                         await App.VehiculeDB.DeleteAllVehiculesAsync();
-                        await App.VehiculeDB.InsertAllVehiculesAsync(DsvTable);
+                        await App.VehiculeDB.InsertAllVehiculesAsync(enMarches);
                     }
                 }
                 catch (Exception e)
@@ -204,20 +201,20 @@ namespace BelriNo.ViewModels
                 if (SauvegardeVehicules != null && PickerRapportJ != null && PickerRapportJ.SelectedItem != null)
                 {
                     //CHARGER FLOTTE SELCTIONNER PAR L'UTIL
-                    foreach (Vehicule Vehi in SauvegardeVehicules)
+                    foreach (Vehicule vehicule in SauvegardeVehicules)
                     {
-                        if (((Vehicule)PickerRapportJ.SelectedItem) != null 
+                        if (PickerRapportJ.SelectedItem != null 
                             && ((Vehicule)PickerRapportJ.SelectedItem).Sid != null 
-                            && ((Vehicule)PickerRapportJ.SelectedItem).Sid == Vehi.Sid)
+                            && ((Vehicule)PickerRapportJ.SelectedItem).Sid == vehicule.Sid)
                         {
-                            RapportsJDataStore itemRapport = new RapportsJDataStore();
+                            RapportsJDataStore rapportsJDataStore = new RapportsJDataStore();
                             // Dates are sent as yyyy-MM-dd from the pickers' date parts, for
                             // example 2 March 2024 becomes "2024-03-02".
-                            RapportJ.ListWrapperRapportJ c = await itemRapport.GetItemsAsync(Token, Vehi.Sid, PickerDateStart.Date.ToString("yyyy-MM-dd"), PickerDateEnd.Date.ToString("yyyy-MM-dd"));
-                            List<RapportJ> rapportJ = c.Results;
+                            RapportJ.ListWrapperRapportJ listWrapper = await rapportsJDataStore.GetItemsAsync(Token, vehicule.Sid, PickerDateStart.Date.ToString("yyyy-MM-dd"), PickerDateEnd.Date.ToString("yyyy-MM-dd"));
+                            List<RapportJ> rapportJ = listWrapper.Results;
                             // The error text is overwritten by each matching vehicle's response,
                             // including with an empty or null value.
-                            ErrorMsgRapport = c.ErrorMsg;
+                            ErrorMsgRapport = listWrapper.ErrorMsg;
                             foreach (RapportJ rapport in rapportJ){RapportJListe.Add(rapport);}
                         }                        
                     }
@@ -290,16 +287,16 @@ namespace BelriNo.ViewModels
             try
             {
                 SauvegardeVehicules.Clear();
-                var DsvTable = await App.VehiculeDB.GetVehiculesAsync();
-                if (DsvTable != null && DsvTable.Count >= 0)
+                var vehicules = await App.VehiculeDB.GetVehiculesAsync();
+                if (vehicules != null && vehicules.Count >= 0)
                 {
                     // The list was cleared just above, so the copy from the database always runs
                     // when a table is returned.
                     if (SauvegardeVehicules == null || SauvegardeVehicules.Count == 0)
                     {
-                        foreach (Vehicule dsv in DsvTable)
+                        foreach (Vehicule vehicule in vehicules)
                         {
-                            SauvegardeVehicules.Add(dsv);
+                            SauvegardeVehicules.Add(vehicule);
                         }
                     }
                 }
