@@ -54,17 +54,16 @@ namespace BelriNo.Views
         {
             try
             {
-                var Object = (BindableObject)sender;
-                var VehiculeSelected = (Models.Vehicule)Object.BindingContext;
+                var vehicule = (Models.Vehicule)((BindableObject)sender).BindingContext;
 
-                if (MainPage.CarteView.Vehicules != null && VehiculeSelected != null)
+                if (MainPage.CarteView.Vehicules != null && vehicule != null)
                 {
                     // Set before VehiculeSelected is awaited; the map page opens only when that
                     // call returns true.
                     MainPage.CarteView.WindowFrameClosing = true;
-                    if (await MainPage.CarteView.VehiculeSelected(VehiculeSelected.VehiculeId))
+                    if (await MainPage.CarteView.VehiculeSelected(vehicule.VehiculeId))
                     {
-                        Preferences.Set("VehiculeSelectionne", VehiculeSelected.VehiculeId);
+                        Preferences.Set("VehiculeSelectionne", vehicule.VehiculeId);
                         MainPage.PageDeLaCarte();
                     }
                     
@@ -90,7 +89,6 @@ namespace BelriNo.Views
 
                 // Clearing the selection lets the same row be chosen again on the next tap.
                 VehiculeListView.SelectedItem = null;
-                VehiculeSelected = null;
             }
             catch (Exception es)
             {

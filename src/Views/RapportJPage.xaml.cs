@@ -71,7 +71,7 @@ namespace BelriNo.Views
         }
         void OnDateSelected(System.Object sender, System.EventArgs e)
         {
-            if (PickerDateOne2 == null && PickerDateOne2 == null)
+            if (PickerDateOne2 == null)
                 return;
             // This handler updates only the start date. OnDateSelected2 updates the end date.
             // Either change reloads the whole list.
@@ -80,7 +80,7 @@ namespace BelriNo.Views
         }
         void OnDateSelected2(System.Object sender, System.EventArgs e)
         {
-            if (PickerDateTwo2 == null && PickerDateTwo2 == null)
+            if (PickerDateTwo2 == null)
                 return;
             RapportJView.DateEnd = PickerDateTwo2.Date;
             RapportJView.LoadRapportJCommand.Execute(null);
