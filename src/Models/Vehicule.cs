@@ -8,8 +8,8 @@ namespace BelriNo.Models
 {
     public class Vehicule : INotifyPropertyChanged
     {
-        private string vehiculeSid_I;
-        private bool enMarcheRoute_I;
+        private string sid;
+        private bool enMarche;
         
         protected bool SetProperty<T>(
             ref T backingStore,
@@ -101,8 +101,8 @@ namespace BelriNo.Models
         }
 
         public bool EnMarche {
-            get { return enMarcheRoute_I; }
-            set { SetProperty(ref enMarcheRoute_I, value); }
+            get { return enMarche; }
+            set { SetProperty(ref enMarche, value); }
         }
 
         /// <summary>
@@ -110,27 +110,27 @@ namespace BelriNo.Models
         /// EnMarche, EnMarcheColor and DatePositionStr are not notified.
         /// </summary>
         public bool IsEnRoute {
-            get { return enMarcheRoute_I; }
-            set { enMarcheRoute_I = value; }
+            get { return enMarche; }
+            set { enMarche = value; }
         }
 
         /// <summary>
         /// Sid and VehiculeId read and write the same field, so setting one changes the other.
         /// </summary>
         public string Sid {
-            get { return vehiculeSid_I; }
-            set { vehiculeSid_I = value; }
+            get { return sid; }
+            set { sid = value; }
         }
 
         public string VehiculeId {
-            get { return vehiculeSid_I; }
-            set { vehiculeSid_I = value; }
+            get { return sid; }
+            set { sid = value; }
         }
 
         
         public int EnMarcheInt {
             get {
-                if (enMarcheRoute_I) {
+                if (enMarche) {
                     return 1;
                 }
                 else {
