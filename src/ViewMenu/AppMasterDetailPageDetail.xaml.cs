@@ -1,8 +1,11 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
 namespace BelriNo.ViewMenu {
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class AppMasterDetailPageDetail : global::Xamarin.Forms.ContentPage {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AppMasterDetailPageDetail : ContentPage {
         
         public AppMasterDetailPageDetail() {
             this.InitializeComponent();

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace BelriNo.Views {
 
-    public partial class RapportJPage : global::Xamarin.Forms.ContentPage {
+    public partial class RapportJPage : ContentPage {
 
         private sealed class ItemTemplateLoader {
 

@@ -1,23 +1,28 @@
-#pragma warning disable 1591
+using System;
+using System.Collections.ObjectModel;
+using BelriNo.Models;
+using BelriNo.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace BelriNo.Views {
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class TramPage : global::Xamarin.Forms.ContentPage {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class TramPage : ContentPage {
         
         public MainPage MainPage { get; set; }
 
-        public ViewModels.TramViewModel TramViewModel { get; set; }
+        public TramViewModel TramViewModel { get; set; }
 
-        public TramPage(Models.Troncon item, string sid) {
+        public TramPage(Troncon item, string sid) {
             this.InitializeComponent();
-            TramViewModel = new ViewModels.TramViewModel(item, sid);
+            TramViewModel = new TramViewModel(item, sid);
             if (TramViewModel.Token.Length <= 0)
             {
-                Xamarin.Forms.NavigationPage navigationPage = new Xamarin.Forms.NavigationPage(new AccessPage());
-                Xamarin.Forms.NavigationPage.SetHasNavigationBar(navigationPage.CurrentPage, false);
-                Xamarin.Forms.Application.Current.MainPage = navigationPage;
+                NavigationPage navigationPage = new NavigationPage(new AccessPage());
+                NavigationPage.SetHasNavigationBar(navigationPage.CurrentPage, false);
+                Application.Current.MainPage = navigationPage;
                 return;
             }
             TramViewModel.LoadItemsCommand.Execute(null);
@@ -25,14 +30,14 @@ namespace BelriNo.Views {
             Content = TramViewModel.MyMap;
         }
 
-        public TramPage(System.Collections.ObjectModel.ObservableCollection<Models.Troncon> items, string sid) {
+        public TramPage(ObservableCollection<Troncon> items, string sid) {
             this.InitializeComponent();
-            TramViewModel = new ViewModels.TramViewModel(items, sid);
+            TramViewModel = new TramViewModel(items, sid);
             if (TramViewModel.Token.Length <= 0)
             {
-                Xamarin.Forms.NavigationPage navigationPage = new Xamarin.Forms.NavigationPage(new AccessPage());
-                Xamarin.Forms.NavigationPage.SetHasNavigationBar(navigationPage.CurrentPage, false);
-                Xamarin.Forms.Application.Current.MainPage = navigationPage;
+                NavigationPage navigationPage = new NavigationPage(new AccessPage());
+                NavigationPage.SetHasNavigationBar(navigationPage.CurrentPage, false);
+                Application.Current.MainPage = navigationPage;
                 return;
             }
             TramViewModel.LoadItemsCommand.Execute(null);
@@ -40,8 +45,8 @@ namespace BelriNo.Views {
             Content = TramViewModel.MyMap;
         }
 
-        private void TapGestureRecognizer_Tapped(object sender, System.EventArgs e) {
-            Models.Tram tram = (Models.Tram)((Xamarin.Forms.BindableObject)sender).BindingContext;
+        private void TapGestureRecognizer_Tapped(object sender, EventArgs e) {
+            Tram tram = (Tram)((BindableObject)sender).BindingContext;
             if (MainPage.TramPage != null && tram != null && TramViewModel.TramSelected(tram.AdresseDepart))
             {
                 MainPage.PageDeLaCarte();
@@ -49,5 +54,3 @@ namespace BelriNo.Views {
         }
     }
 }
-
-#pragma warning restore 1591

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace BelriNo.Views {
 
-    public partial class TronconPage : global::Xamarin.Forms.ContentPage {
+    public partial class TronconPage : ContentPage {
 
         private sealed class ItemTemplateLoader {
 
