@@ -158,7 +158,7 @@ namespace BelriNo.ViewModels
             }
         }
 
-        public Task SearchBarChanged_formViewModel()
+        public Task SearchBarChanged_fromViewModel()
         {
             Afficher(Recherche());
             return Task.CompletedTask;

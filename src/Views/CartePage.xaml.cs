@@ -431,8 +431,7 @@ namespace BelriNo.Views
                         {
                                 // Replaces the whole application root page, discarding the current
                                 // navigation stack. Any failure is only written to the console.
-                                AppMasterDetailPage newpage = new AppMasterDetailPage(1);
-                                Application.Current.MainPage = newpage;
+                                Application.Current.MainPage = new AppMasterDetailPage(1);
                         }
                         catch (Exception ex)
                         {
@@ -550,7 +549,7 @@ namespace BelriNo.Views
                                 // An empty search string, rather than null, is what this page
                                 // passes to mean "no filter".
                                 MainPage.CarteView.search = "";
-                                await MainPage.CarteView.SearchBarChanged_formViewModel(); // GET TOUT LE TEMPS SUR LE PLAN D'ensemble 
+                                await MainPage.CarteView.SearchBarChanged_fromViewModel(); // GET TOUT LE TEMPS SUR LE PLAN D'ensemble 
                                 await MainPage.CarteView.LoadAddressAllVehicules(); // RECUPERATION DES ADRESSE
                                 // Recentrer runs only after both awaited calls finish, so it works
                                 // on the result of this search.
@@ -569,7 +568,7 @@ namespace BelriNo.Views
                                         MainPage.CarteView.MySearchBar_fromModel_forCarteP.IsVisible = true;
                                 }
                                 MainPage.CarteView.search = e.NewTextValue;
-                                await MainPage.CarteView.SearchBarChanged_formViewModel();
+                                await MainPage.CarteView.SearchBarChanged_fromViewModel();
                                 await MainPage.CarteView.LoadAddressAllVehicules();// RECUPERATION DES ADRESSE
                                 MainPage.CarteView.Recentrer();
 
@@ -594,7 +593,7 @@ namespace BelriNo.Views
                                 if (string.IsNullOrWhiteSpace(MainPage.CarteView.MySearchBar_fromModel_forCarteP.Text) == true)
                                 {
                                         MainPage.CarteView.search = "";
-                                        await MainPage.CarteView.SearchBarChanged_formViewModel();
+                                        await MainPage.CarteView.SearchBarChanged_fromViewModel();
                                         await MainPage.CarteView.LoadAddressAllVehicules();
                                         MainPage.CarteView.Recentrer();
                                 }
@@ -605,7 +604,7 @@ namespace BelriNo.Views
                                                 MainPage.CarteView.MySearchBar_fromModel_forCarteP.IsVisible = true;
                                         }
                                         MainPage.CarteView.search = MainPage.CarteView.MySearchBar_fromModel_forCarteP.Text;
-                                        await MainPage.CarteView.SearchBarChanged_formViewModel();
+                                        await MainPage.CarteView.SearchBarChanged_fromViewModel();
                                         await MainPage.CarteView.LoadAddressAllVehicules();
                                         MainPage.CarteView.Recentrer();
 

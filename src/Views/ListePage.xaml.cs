@@ -129,7 +129,7 @@ namespace BelriNo.Views
                 {
                     MainPage.CarteView.search = "";
 
-                    await MainPage.CarteView.SearchBarChanged_formViewModel();
+                    await MainPage.CarteView.SearchBarChanged_fromViewModel();
                     await MainPage.CarteView.LoadAddressAllVehicules();
                     MainPage.CarteView.Recentrer();
                 }
@@ -142,7 +142,7 @@ namespace BelriNo.Views
          
                     MainPage.CarteView.search = e.NewTextValue;
 
-                    await MainPage.CarteView.SearchBarChanged_formViewModel();
+                    await MainPage.CarteView.SearchBarChanged_fromViewModel();
                     await MainPage.CarteView.LoadAddressAllVehicules();
                     MainPage.CarteView.Recentrer();
                 }
@@ -161,7 +161,7 @@ namespace BelriNo.Views
                 if (String.IsNullOrWhiteSpace(mySearchBar.Text))
                 {
                     MainPage.CarteView.search = "";
-                    await MainPage.CarteView.SearchBarChanged_formViewModel();
+                    await MainPage.CarteView.SearchBarChanged_fromViewModel();
                     await MainPage.CarteView.LoadAddressAllVehicules();
                     MainPage.CarteView.Recentrer();
                 }
@@ -174,7 +174,7 @@ namespace BelriNo.Views
 
                     MainPage.CarteView.search = mySearchBar.Text;
 
-                    await MainPage.CarteView.SearchBarChanged_formViewModel();
+                    await MainPage.CarteView.SearchBarChanged_fromViewModel();
                     await MainPage.CarteView.LoadAddressAllVehicules();
                     MainPage.CarteView.Recentrer();
                 }

@@ -67,7 +67,7 @@ namespace BelriNo.Views
 
                 RapportView.CurrentSelectedIndex = indexPredefini;
 
-                RapportView.MarqueModeleImmatriculationPicker = (vehiculeTroncon).MarqueModeleImmatriculation;
+                RapportView.MarqueModeleImmatriculationPicker = vehiculeTroncon.MarqueModeleImmatriculation;
 
                 // The view model keeps references to the picker, list view and date picker so it
                 // can read and refresh them itself when loading segments.
